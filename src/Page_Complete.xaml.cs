@@ -1,0 +1,99 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Threading;
+using System.Timers;
+using System.IO;
+
+namespace DraleVia
+{
+    /// <summary>
+    /// Interaction logic for Page_Complete.xaml
+    /// </summary>
+    public partial class Page_Complete : Page
+    {
+
+        public static event EventHandler Evn_Cancel;
+        public static event EventHandler Evn_Close;
+        System.Timers.Timer Timer_StartEnd = new System.Timers.Timer();
+        int counter = 0;
+        public Page_Complete()
+        {
+            InitializeComponent();
+        }
+
+        private void btn_Cancel_Click(object sender, RoutedEventArgs e)
+        {
+            // Swaps the list for the removing-files label before Evn_Cancel is raised.
+            Dispatcher.Invoke((Action)(() =>
+            {
+                List_Done.Visibility = Visibility.Hidden;
+                lbl_RemovingFiles.Visibility = Visibility.Visible;
+            }), DispatcherPriority.Background);
+
+            StartEnd();
+        }
+
+        /// <summary>
+        /// Each entry is rebuilt rather than moved, because a ListViewItem already held by
+        /// Class_References.list_Done cannot take a second parent.
+        /// </summary>
+        private void List_Done_Loaded(object sender, RoutedEventArgs e)
+        {
+            foreach (ListViewItem item in Class_References.list_Done.Items)
+            {
+                ListViewItem lvdugitem = new ListViewItem();
+                lvdugitem.Content = item.Content;
+                List_Done.Items.Add(lvdugitem);
+            }
+        }
+
+        void StartEnd()
+        {
+            // The wait cursor stays until something sets it back; DeleteZipfiles restores Arrow.
+            // With no subscriber, raising the event throws NullReferenceException.
+            this.Cursor = Cursors.Wait;
+            Evn_Cancel(this, EventArgs.Empty);
+        }
+
+        void DeleteZipfiles()
+        {
+            bool error = false;
+
+            System.Threading.Tasks.Task tasktest = System.Threading.Tasks.Task.Run(() =>
+            {
+                // Repeats the whole pass until one finishes with no exception, so a file that
+                // stays locked keeps it looping. Only top-level .zip files in the application
+                // folder are removed.
+                do
+                {
+                    try
+                    {
+                        string searchPattern = "*.zip";
+                        string startDirectory = AppDomain.CurrentDomain.BaseDirectory;
+                        Directory.GetFiles(startDirectory, searchPattern, SearchOption.TopDirectoryOnly).ToList().ForEach(File.Delete);
+
+                        error = false;
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine(e.ToString());
+                        error = true;
+                    }
+
+                } while (error == true);
+
+            });
+
+            // Blocks the calling thread until the loop ends.
+            tasktest.Wait();
+
+            this.Cursor = Cursors.Arrow;
+            Evn_Cancel(this, EventArgs.Empty);
+        }
+    }
+}
