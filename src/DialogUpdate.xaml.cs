@@ -14,11 +14,6 @@ namespace DraleVia {
         public DialogUpdate() {
             InitializeComponent();
             lbl_dialogMessage.Content = "Norlevel Databases will be updated";
-            if (!Directory.Exists(@"" + ApplicationDir + "\\SW3_Updates")) {
-                MessageBox.Show("SW3_Updates folder is missing!\nNew database files will not be installed.\nPlease contact Solnovan.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
-                this.Close();
-                return;
-            }
         }
 
         /// <summary>
@@ -140,7 +135,7 @@ namespace DraleVia {
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e) {
             Console.WriteLine(Class_References.reinstallinfo);
-            // Closing fires on every close: Update, the title bar, or the early closes for a
+            // Closing fires on every close: Update, the title bar, or the early close for a
             // missing folder. The restore prompt appears unless reinstallinfo equals exactly this
             // text.
             if (Class_References.reinstallinfo != "New Installation Completed") { //prevents dialog from coming up if new database are not installed at that time
