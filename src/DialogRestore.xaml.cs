@@ -67,11 +67,11 @@ namespace DraleVia {
                     case "TempletFiles.zip":
                         ExtractAllFromZip(filePath, @"c:\Norlevel\templet");
                         break;
-                    // Returns from the method, not just the switch, so files listed after an
-                    // unknown one are not restored. GetFiles gives no guaranteed order.
+                    // An archive with no folder here, such as AuditFiles.zip or AccumeFiles.zip,
+                    // is passed over and the others are still restored.
                     default:
                         Console.WriteLine("Unknown status");
-                        return;
+                        continue;
                 }
                 Console.WriteLine(filePath);
                 
