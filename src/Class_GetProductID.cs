@@ -90,7 +90,8 @@ namespace DraleVia {
         //get Guid of program version for installing/uninstalling
         public static string GetProgramGuidInstaller(string programName) {
             // Searches the per-machine (S-1-5-18) Installer product list. Subkey names here are
-            // the Installer's packed form of the product code, not the braced GUID.
+            // the Installer's packed form of the product code, not the braced GUID, and each
+            // product keeps its DisplayName and DisplayVersion in its InstallProperties subkey.
             string[] uninstallKeys = {
             @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UserData\S-1-5-18\Products",
             @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Installer\UserData\S-1-5-18\Products"
@@ -101,7 +102,7 @@ namespace DraleVia {
                     Console.WriteLine("nou by reg");
                     if (key != null) {
                         foreach (string subKeyName in key.GetSubKeyNames()) {
-                            using (RegistryKey subKey = key.OpenSubKey(subKeyName)) {
+                            using (RegistryKey subKey = key.OpenSubKey(subKeyName + @"\InstallProperties")) {
                                 if (subKey != null) {
                                     string displayName = subKey.GetValue("DisplayName") as string;
                                     string version = subKey.GetValue("DisplayVersion") as string;

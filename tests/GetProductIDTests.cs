@@ -19,7 +19,7 @@ namespace DraleVia.Tests
             Write(Uninstall + "{dv-test-noname}", null, "9.9");
             Write(Uninstall + "{dv-test-native}", "DraleViaTest Native Norlevel", "6.3.1");
             Write(Wow + "{dv-test-wow}", "DraleViaTest Wow Norlevel", "5.0.2");
-            Write(Products + "dvtestpacked", "DraleViaTest Packed Norlevel", "6.3.1");
+            Write(Products + @"dvtestpacked\InstallProperties", "DraleViaTest Packed Norlevel", "6.3.1");
         }
 
         static void Write(string path, string displayName, string version)
