@@ -9,6 +9,7 @@ using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Threading;
 using System.IO.Compression;
+using System.Globalization;
 
 namespace DraleVia
 {
@@ -33,6 +34,10 @@ namespace DraleVia
         public static Thread t_ZipRpt;
         public static Thread t_ZipConfig;
         public static Thread t_ZipData;
+        /// <summary>
+        /// Why the last Access_Backup run failed, or null when every archive was written.
+        /// </summary>
+        public static Exception BackupError;
         public static void Access_Backup()
         {
             // These values fix the Access path to one archive set, 12 months of dated files and
@@ -64,7 +69,20 @@ namespace DraleVia
                 // overwritten.
                 File.Copy(dirPath, dirPath.Replace(SourcePath, DestinationPath), true);
             }
-            t_PrepareForZip = new Thread(PrepareForZip);
+            // A failure ends the thread and is kept in BackupError for the caller that joins it,
+            // rather than ending the process.
+            BackupError = null;
+            t_PrepareForZip = new Thread(() =>
+            {
+                try
+                {
+                    PrepareForZip();
+                }
+                catch (Exception ex)
+                {
+                    BackupError = ex;
+                }
+            });
             // As a background thread it does not keep the process alive. If the app exits mid-run,
             // archives can be left partly written.
             t_PrepareForZip.IsBackground = true;
@@ -303,18 +321,31 @@ namespace DraleVia
             }
 
 
-            // ZipData runs first and removes Backup\Temp. The later Zip methods delete Temp only
-            // if it still exists. Each Zip method except ZipData throws out of this thread on
-            // failure, which skips every archive after it.
-            ZipData();
-            ZipLog();
-            ZipAudit();
-            ZipAccume();
-            ZipRPT();
-            ZipConfig();
-            ZipPhoto();
-            ZipTemplets();
-            ZipBMP();
+            // ZipData (ZipSQLData for SQL) runs first and removes Backup\Temp. The later Zip
+            // methods delete Temp only if it still exists. Each Zip method except the data one
+            // throws out of this thread on failure, which skips every archive after it; the
+            // thread keeps that failure in BackupError.
+            if (Class_References.BackupDBtype == "Access")
+            {
+                ZipData();
+                ZipLog();
+                ZipAudit();
+                ZipAccume();
+                ZipRPT();
+                ZipConfig();
+                ZipPhoto();
+                ZipTemplets();
+                ZipBMP();
+            }
+            else
+            {
+                ZipSQLData();
+                ZipSQLRPT();
+                ZipSQLConfig();
+                ZipSQLPhoto();
+                ZipSQLTemplets();
+                ZipSQLBMP();
+            }
 
         }
         public static void ZipData()
@@ -325,14 +356,13 @@ namespace DraleVia
                 string trimTO = Class_References.BackupLocation + @"\DataBackup.zip";
                
                 // CreateFromDirectory throws if Temp is missing or DataBackup.zip already exists.
-                // The empty catch turns either case into a silent skip, and the remaining archives
-                // still run.
+                // The catch keeps the failure in BackupError, and the remaining archives still run.
                 ZipFile.CreateFromDirectory(originalDirectory, trimTO);
                 Directory.Delete(originalDirectory, true);
             }
-            catch
+            catch (Exception ex)
             {
-               
+                BackupError = ex;
             }
         }
         /// <summary>
@@ -350,15 +380,15 @@ namespace DraleVia
                 ZipFile.CreateFromDirectory(originalDirectory, trimTO);
                 Directory.Delete(originalDirectory, true);
             }
-            catch
+            catch (Exception ex)
             {
-                
+                BackupError = ex;
             }
 
             if (Class_References.BackupDBtype == "SQL")
             {
                 // Runs only for the "SQL" type and still runs when the zip above failed, because
-                // that catch swallows every exception.
+                // that catch only keeps the exception in BackupError.
                 delDB();
                 string dir = @"c:\norlevel\Backup\SQLTemp";
                 if (Directory.Exists(dir))
@@ -454,11 +484,14 @@ namespace DraleVia
         }
         public static void ZipPhoto()
         {
-            // The photo folder is zipped in place with no staging copy. A missing folder throws
-            // DirectoryNotFoundException.
+            // The photo folder is zipped in place with no staging copy. A missing folder gives
+            // no PhotoFiles.zip.
             string originalDirectory = @"c:\norlevel\photo";
             string trimTO = Class_References.BackupLocation + @"\PhotoFiles.zip";   
-             ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            if (Directory.Exists(originalDirectory))
+            {
+                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            }
             // Temp is normally gone already after ZipData; the existence check keeps this from
             // throwing.
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
@@ -470,7 +503,10 @@ namespace DraleVia
         {
             string originalDirectory = @"c:\norlevel\photo";
             string trimTO = Class_References.BackupLocation + @"\PhotoSQLFiles.zip";
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            if (Directory.Exists(originalDirectory))
+            {
+                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            }
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
             {
                 Directory.Delete(@"c:\norlevel\Backup\Temp", true);
@@ -479,10 +515,13 @@ namespace DraleVia
 
         public static void ZipTemplets()
         {
-            // Zipped in place like photo; a missing templet folder throws.
+            // Zipped in place like photo; a missing templet folder is passed over.
             string originalDirectory = @"c:\norlevel\templet";
             string trimTO = Class_References.BackupLocation + @"\TempletFiles.zip";
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            if (Directory.Exists(originalDirectory))
+            {
+                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            }
 
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
             {
@@ -494,7 +533,10 @@ namespace DraleVia
         {
             string originalDirectory = @"c:\norlevel\templet";
             string trimTO = Class_References.BackupLocation + @"\TempletSQLFiles.zip";
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            if (Directory.Exists(originalDirectory))
+            {
+                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            }
 
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
             {
@@ -503,11 +545,14 @@ namespace DraleVia
         }
         public static void ZipBMP()
         {
-            // Zipped in place; a missing bmp folder throws.
+            // Zipped in place; a missing bmp folder is passed over.
             string originalDirectory = @"c:\norlevel\bmp";
             string trimTO = Class_References.BackupLocation + @"\BMPFiles.zip";
 
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            if (Directory.Exists(originalDirectory))
+            {
+                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            }
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
             {
                 Directory.Delete(@"c:\norlevel\Backup\Temp", true);
@@ -518,7 +563,10 @@ namespace DraleVia
             string originalDirectory = @"c:\norlevel\bmp";
             string trimTO = Class_References.BackupLocation + @"\BMPSQLFiles.zip";
 
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            if (Directory.Exists(originalDirectory))
+            {
+                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            }
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
             {
                 Directory.Delete(@"c:\norlevel\Backup\Temp", true);
@@ -573,13 +621,16 @@ namespace DraleVia
 
         public static void ZipLog()
         {
+            // Like Audit and Accume, a missing log folder gives no LogFiles.zip.
+            if (!Directory.Exists(@"c:\norlevel\log"))
+            {
+                return;
+            }
             if (!Directory.Exists(@"c:\norlevel\Backup\Log_Files"))
             {
                 Directory.CreateDirectory(@"c:\norlevel\Backup\Log_Files");
             }
 
-            // Unlike Audit and Accume there is no existence check, so a missing log folder throws
-            // here.
             string[] mdbFiles = Directory.GetFiles(@"c:\norlevel\log", "*.mdb");
             int subtractMonths = Convert.ToInt32(Class_References.BackupMonths); 
             // With BackupMonths "12" the cutoff is the same calendar day one year back, at
@@ -590,14 +641,17 @@ namespace DraleVia
             {
                 FileInfo mngfile = new FileInfo(FileName);
                 // Characters 2 to 7 of the file name are read as yy, mm and dd. For example,
-                // "xx240315.mdb" gives "24/03/15", which DateTime.Parse reads under the current
-                // culture. A name shorter than 8 characters throws ArgumentOutOfRangeException and
-                // ends the method.
+                // "xx240315.mdb" gives "24/03/15", read as year, month, day whatever the culture.
+                // A name shorter than 8 characters holds no date and is left out.
+                if (mngfile.Name.Length < 8)
+                {
+                    continue;
+                }
                 string yrStr = mngfile.Name.Substring(2, 2);
                 string mnthStr = mngfile.Name.Substring(4, 2);
                 string dayStr = mngfile.Name.Substring(6, 2);
                 string fileDateStr = yrStr + "/" + mnthStr + "/" + dayStr;
-                DateTime fileDate = DateTime.Parse(fileDateStr);
+                DateTime fileDate = DateTime.ParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture);
                 int subtractMonthsInt = Convert.ToInt32(Class_References.BackupMonths);
 
                 // BackupMonths 0 copies every log. A positive value keeps files dated on or after
@@ -651,12 +705,16 @@ namespace DraleVia
             foreach (string FileName in mdbFiles)
             {
                 FileInfo mngfile = new FileInfo(FileName);
-                // Same yymmdd-at-index-2 naming rule as log files; a short name throws.
+                // Same yymmdd-at-index-2 naming rule as log files; a short name is left out.
+                if (mngfile.Name.Length < 8)
+                {
+                    continue;
+                }
                 string yrStr = mngfile.Name.Substring(2, 2);
                 string mnthStr = mngfile.Name.Substring(4, 2);
                 string dayStr = mngfile.Name.Substring(6, 2);
                 string fileDateStr = yrStr + "/" + mnthStr + "/" + dayStr;
-                DateTime fileDate = DateTime.Parse(fileDateStr);
+                DateTime fileDate = DateTime.ParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture);
                 int subtractMonthsInt = Convert.ToInt32(Class_References.BackupMonths);
 
                 if (subtractMonthsInt == 0)
@@ -702,13 +760,17 @@ namespace DraleVia
             foreach (string FileName in mdbFiles)
             {
                 FileInfo mngfile = new FileInfo(FileName);
-                // Same yymmdd-at-index-2 naming rule; DateTime.Parse throws on characters that are
-                // not a date.
+                // Same yymmdd-at-index-2 naming rule; a short name is left out, and ParseExact
+                // throws on characters that are not a date.
+                if (mngfile.Name.Length < 8)
+                {
+                    continue;
+                }
                 string yrStr = mngfile.Name.Substring(2, 2);
                 string mnthStr = mngfile.Name.Substring(4, 2);
                 string dayStr = mngfile.Name.Substring(6, 2);
                 string fileDateStr = yrStr + "/" + mnthStr + "/" + dayStr;
-                DateTime fileDate = DateTime.Parse(fileDateStr);
+                DateTime fileDate = DateTime.ParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture);
                 int subtractMonthsInt = Convert.ToInt32(Class_References.BackupMonths);
 
                 if (subtractMonthsInt == 0)

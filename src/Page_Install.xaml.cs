@@ -60,6 +60,12 @@ namespace DraleVia
                         // The backup zips on its own thread; it must end before the data is removed.
                         Class_Backup.Access_Backup();
                         Class_Backup.t_PrepareForZip.Join();
+                        // Without a whole backup the data is not removed.
+                        if (Class_Backup.BackupError != null)
+                        {
+                            Add_Done("Backup failed, nothing was changed: " + Class_Backup.BackupError.Message);
+                            return;
+                        }
                         Add_Done("Backup: " + Class_References.BackupLocation);
                     }
                     Class_InstallationInfo.uninstall();
