@@ -416,6 +416,7 @@ namespace DraleVia
         {
 
             bool error = false;
+            int attempts = 0;
 
             Task z = Task.Run(() =>
             {
@@ -448,9 +449,12 @@ namespace DraleVia
                     {
                         Console.WriteLine(e.ToString());
                         error = true;
+                        // A zip another process holds is tried again for about five seconds,
+                        // then left for the next close.
+                        System.Threading.Thread.Sleep(500);
                     }
 
-                } while (error);
+                } while (error && ++attempts < 10);
 
             });
             z.Wait();

@@ -63,12 +63,13 @@ namespace DraleVia
         void DeleteZipfiles()
         {
             bool error = false;
+            int attempts = 0;
 
             System.Threading.Tasks.Task tasktest = System.Threading.Tasks.Task.Run(() =>
             {
-                // Repeats the whole pass until one finishes with no exception, so a file that
-                // stays locked keeps it looping. Only top-level .zip files in the application
-                // folder are removed.
+                // Repeats the whole pass every half second until one finishes with no exception,
+                // at most ten times, so a file that stays locked is left in place. Only top-level
+                // .zip files in the application folder are removed.
                 do
                 {
                     try
@@ -83,9 +84,10 @@ namespace DraleVia
                     {
                         Console.WriteLine(e.ToString());
                         error = true;
+                        System.Threading.Thread.Sleep(500);
                     }
 
-                } while (error == true);
+                } while (error == true && ++attempts < 10);
 
             });
 
