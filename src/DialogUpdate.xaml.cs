@@ -54,10 +54,9 @@ namespace DraleVia {
                             // On .NET Framework, FileInfo.ToString for GetFiles results is the
                             // bare file name; this path and the name tests below rely on that.
                             System.IO.Compression.ZipFile.ExtractToDirectory(ApplicationDir + "\\SW3_Updates\\" + file, tempLoc.FullName); //extracts the zip file to 'temp' folder under 'SW3_Updates' folder
-                            // Temp is emptied only inside a matching branch. An unmatched zip, or
-                            // a reports zip for the other DBtype, leaves its files there. The next
-                            // extraction then throws on a name clash, which aborts the rest via
-                            // the catch.
+                            // Each matching branch empties temp. An unmatched zip, or a reports zip
+                            // for the other DBtype, is emptied after the branches, so the next
+                            // extraction starts from an empty folder.
                             if (file.ToString().ToUpper() == "DATABASE.ZIP") {
                                 foreach (FileInfo tempFile in tempLoc.GetFiles()) {
                                     // Overwrites existing files. Both the live and default folders
@@ -97,6 +96,9 @@ namespace DraleVia {
                                 }
                                 Directory.Delete(tempLoc.FullName, true); //Delete the temp folder
                             }
+                            if (Directory.Exists(tempLoc.FullName)) {
+                                Directory.Delete(tempLoc.FullName, true);
+                            }
                         }
                     }
                     //delete temp folder in SW3_Updates folder
@@ -104,7 +106,7 @@ namespace DraleVia {
                         Directory.Delete(ApplicationDir + "\\SW3_Updates\\temp", true);
                     }
                 } catch (Exception ex) {
-                    MessageBox.Show("New database files installation failed", "Error\n" + ex.ToString(), MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show("New database files installation failed\n" + ex.ToString(), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }, DispatcherPriority.Background);
             // Runs after failures too, because the exception is caught inside the delegate.
