@@ -117,9 +117,9 @@ namespace DraleVia {
         public static void ExecuteCommand(string command) {
             ProcessStartInfo processInfo = new ProcessStartInfo();
             processInfo.FileName = command;
-            processInfo.Verb = "runas";
 
             processInfo = new ProcessStartInfo(command);
+            processInfo.Verb = "runas";
 
             // Starts without waiting. Close only releases the handle; the program keeps running.
             Process newProcess = Process.Start(processInfo);

@@ -67,5 +67,12 @@ namespace DraleVia
         {
             this.Close();
         }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            Reg_Save.Close();
+            Reg_Get.Close();
+            base.OnClosed(e);
+        }
     }
 }
