@@ -215,14 +215,11 @@ namespace DraleVia
                     data = sr.ReadToEnd();
                 }
 
-                var splittedNewVersion = data.Split('.');
-                String newVersion = String.Concat(splittedNewVersion[0], splittedNewVersion[1], splittedNewVersion[2], splittedNewVersion[3]);
-                int newVersionNumber = Convert.ToInt32(newVersion);
+                // Compared part by part, so 1.10.0.0 is newer than 1.9.0.0.
+                Version newVersionNumber = new Version(data.Trim());
 
 
-                var splittedVersion = AssemblyVersion.Split('.');
-                String currentVersion = String.Concat(splittedVersion[0], splittedVersion[1], splittedVersion[2], splittedVersion[3]);
-                int currentVersionNumber = Convert.ToInt32(currentVersion);
+                Version currentVersionNumber = new Version(AssemblyVersion);
 
                Console.WriteLine("new Version - " + newVersionNumber + "   current Version - " + currentVersionNumber);
 
@@ -269,14 +266,23 @@ namespace DraleVia
 
             string pathsystem = AppDomain.CurrentDomain.BaseDirectory;
 
-            WebClient Zipdown = new WebClient();
-            Zipdown.DownloadFile(new Uri("https://updates.example/Downloads/BelmeNia/BelmeNia.zip"), pathsystem + "\\BelmeNia.zip");
+            // A failed download leaves the wizard open; Remove_OldUpdates clears what came down.
+            try
+            {
+                WebClient Zipdown = new WebClient();
+                Zipdown.DownloadFile(new Uri("https://updates.example/Downloads/BelmeNia/BelmeNia.zip"), pathsystem + "\\BelmeNia.zip");
 
-            WebClient Updatedown = new WebClient();
-            Updatedown.DownloadFile(new Uri("https://updates.example/Downloads/Update/Update_Program.exe"), pathsystem + "\\Update_Program.exe");
+                WebClient Updatedown = new WebClient();
+                Updatedown.DownloadFile(new Uri("https://updates.example/Downloads/Update/Update_Program.exe"), pathsystem + "\\Update_Program.exe");
 
-            WebClient Infodown = new WebClient();
-            Infodown.DownloadFile(new Uri("https://updates.example/Downloads/BelmeNia/info.txt"), pathsystem + "\\info.txt");
+                WebClient Infodown = new WebClient();
+                Infodown.DownloadFile(new Uri("https://updates.example/Downloads/BelmeNia/info.txt"), pathsystem + "\\info.txt");
+            }
+            catch (WebException ex)
+            {
+                MessageBox.Show("Update download failed\n" + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
 
             if (File.Exists(pathsystem + "\\Update_Program.exe") == true)
             {
@@ -351,6 +357,9 @@ namespace DraleVia
             var tx = targetConn.BeginTransaction();
             try
             {
+                // LinkSourceTable has already made TABLES_Source, so it is dropped before the copy
+                // is made again inside the transaction.
+                new OleDbCommand("DROP TABLE TABLES_Source", targetConn, tx).ExecuteNonQuery();
                 var sqlCreate = @"SELECT * INTO TABLES_Source FROM [MS Access;DATABASE=" + sourceDbPath + @"].TABLES;"; ;
                 new OleDbCommand(sqlCreate, targetConn, tx).ExecuteNonQuery();
 
@@ -365,6 +374,10 @@ namespace DraleVia
                 MessageBox.Show("synch error");
                 tx.Rollback();
                 throw;
+            }
+            finally
+            {
+                targetConn.Close();
             }
 
         }
@@ -388,7 +401,15 @@ namespace DraleVia
         INTO TABLES_Source
         FROM [MS Access;DATABASE=c:\norlevel\config\default\database.mdb].TABLES;";
 
-            new OleDbCommand("DROP TABLE TABLES_Source", targetConn).ExecuteNonQuery();
+            // On the first run there is no TABLES_Source to drop.
+            try
+            {
+                new OleDbCommand("DROP TABLE TABLES_Source", targetConn).ExecuteNonQuery();
+            }
+            catch (OleDbException ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
             new OleDbCommand(sqlCreate, targetConn).ExecuteNonQuery();
         }
 
