@@ -39,7 +39,11 @@ namespace DraleVia {
         }
 
         public void Start_Restore() {
-            // The backup folder must exist; GetFiles throws DirectoryNotFoundException otherwise.
+            // With no backup folder, as after a Reinstall with no database folder, there is
+            // nothing to restore.
+            if (!Directory.Exists(backupFolder)) {
+                return;
+            }
             string[] filePaths = Directory.GetFiles(backupFolder);
             foreach (string filePath in filePaths) {
                 zipfilename = System.IO.Path.GetFileName(filePath);
