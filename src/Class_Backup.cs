@@ -642,7 +642,7 @@ namespace DraleVia
                 FileInfo mngfile = new FileInfo(FileName);
                 // Characters 2 to 7 of the file name are read as yy, mm and dd. For example,
                 // "xx240315.mdb" gives "24/03/15", read as year, month, day whatever the culture.
-                // A name shorter than 8 characters holds no date and is left out.
+                // A name too short for that, or with no date there, is left out.
                 if (mngfile.Name.Length < 8)
                 {
                     continue;
@@ -651,7 +651,11 @@ namespace DraleVia
                 string mnthStr = mngfile.Name.Substring(4, 2);
                 string dayStr = mngfile.Name.Substring(6, 2);
                 string fileDateStr = yrStr + "/" + mnthStr + "/" + dayStr;
-                DateTime fileDate = DateTime.ParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture);
+                DateTime fileDate;
+                if (!DateTime.TryParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out fileDate))
+                {
+                    continue;
+                }
                 int subtractMonthsInt = Convert.ToInt32(Class_References.BackupMonths);
 
                 // BackupMonths 0 copies every log. A positive value keeps files dated on or after
@@ -705,7 +709,8 @@ namespace DraleVia
             foreach (string FileName in mdbFiles)
             {
                 FileInfo mngfile = new FileInfo(FileName);
-                // Same yymmdd-at-index-2 naming rule as log files; a short name is left out.
+                // Same yymmdd-at-index-2 naming rule as log files; a name with no date there is left
+                // out.
                 if (mngfile.Name.Length < 8)
                 {
                     continue;
@@ -714,7 +719,11 @@ namespace DraleVia
                 string mnthStr = mngfile.Name.Substring(4, 2);
                 string dayStr = mngfile.Name.Substring(6, 2);
                 string fileDateStr = yrStr + "/" + mnthStr + "/" + dayStr;
-                DateTime fileDate = DateTime.ParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture);
+                DateTime fileDate;
+                if (!DateTime.TryParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out fileDate))
+                {
+                    continue;
+                }
                 int subtractMonthsInt = Convert.ToInt32(Class_References.BackupMonths);
 
                 if (subtractMonthsInt == 0)
@@ -760,8 +769,7 @@ namespace DraleVia
             foreach (string FileName in mdbFiles)
             {
                 FileInfo mngfile = new FileInfo(FileName);
-                // Same yymmdd-at-index-2 naming rule; a short name is left out, and ParseExact
-                // throws on characters that are not a date.
+                // Same yymmdd-at-index-2 naming rule; a name with no date there is left out.
                 if (mngfile.Name.Length < 8)
                 {
                     continue;
@@ -770,7 +778,11 @@ namespace DraleVia
                 string mnthStr = mngfile.Name.Substring(4, 2);
                 string dayStr = mngfile.Name.Substring(6, 2);
                 string fileDateStr = yrStr + "/" + mnthStr + "/" + dayStr;
-                DateTime fileDate = DateTime.ParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture);
+                DateTime fileDate;
+                if (!DateTime.TryParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out fileDate))
+                {
+                    continue;
+                }
                 int subtractMonthsInt = Convert.ToInt32(Class_References.BackupMonths);
 
                 if (subtractMonthsInt == 0)
