@@ -61,13 +61,13 @@ namespace DraleVia
             string DestinationPath = @"c:\norlevel\Backup\Temp";
 
             // Only .mdb files at the top of Database are staged; subfolders are left out.
-            foreach (string dirPath in Directory.GetFiles(SourcePath, "*.mdb",
+            foreach (string filePath in Directory.GetFiles(SourcePath, "*.mdb",
             SearchOption.TopDirectoryOnly))
             {
                 // Replace swaps the source prefix for the temp folder. This works because GetFiles
                 // returns paths that begin with SourcePath exactly as passed. Existing copies are
                 // overwritten.
-                File.Copy(dirPath, dirPath.Replace(SourcePath, DestinationPath), true);
+                File.Copy(filePath, filePath.Replace(SourcePath, DestinationPath), true);
             }
             // A failure ends the thread and is kept in BackupError for the caller that joins it,
             // rather than ending the process.
@@ -174,81 +174,81 @@ namespace DraleVia
             // Set count N drives the rotation, e.g. N=3 deletes .003, moves .002 to .003, then
             // .001 to .002. A null setting converts to 0 and "0" gives -1, so the loop is skipped;
             // non-numeric text throws FormatException.
-            int sa = Convert.ToInt32(Class_References.BackupSets) - 1;
-            int sa1 = sa;
+            int moves = Convert.ToInt32(Class_References.BackupSets) - 1;
+            int setNumber = moves;
             // Moves run from the highest number down so each target has just been vacated.
             // Ascending order would collide with a file still in place. The "00" prefix gives
             // three-digit names only for set numbers 1 to 9.
-            for (int i = 0; i < sa; i++)
+            for (int i = 0; i < moves; i++)
             {
 
                 if (Class_References.BackupDBtype == "Access")
                 {
-                    if (File.Exists(Class_References.BackupLocation + @"\DataBackup.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\DataBackup.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\DataBackup.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\DataBackup.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\DataBackup.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\DataBackup.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\AuditFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\AuditFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\AuditFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\AuditFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\AuditFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\AuditFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\AccumeFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\AccumeFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\AccumeFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\AccumeFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\AccumeFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\AccumeFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\ReportFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\ReportFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\ReportFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\ReportFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\ReportFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\ReportFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\ConfigFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\ConfigFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\ConfigFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\ConfigFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\ConfigFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\ConfigFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\PhotoFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\PhotoFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\PhotoFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\PhotoFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\PhotoFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\PhotoFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\TempletFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\TempletFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\TempletFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\TempletFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\TempletFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\TempletFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\BMPFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\BMPFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\BMPFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\BMPFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\BMPFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\BMPFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\LogFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\LogFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\LogFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\LogFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\LogFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\LogFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
                 }
                 else
                 {
-                    if (File.Exists(Class_References.BackupLocation + @"\DataSQLBackup.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\DataSQLBackup.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\DataSQLBackup.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\DataSQLBackup.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\DataSQLBackup.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\DataSQLBackup.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\ReportSQLFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\ReportSQLFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\ReportSQLFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\ReportSQLFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\ReportSQLFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\ReportSQLFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\ConfigSQLFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\ConfigSQLFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\ConfigSQLFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\ConfigSQLFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\ConfigSQLFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\ConfigSQLFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\PhotoSQLFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\PhotoSQLFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\PhotoSQLFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\PhotoSQLFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\PhotoSQLFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\PhotoSQLFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\TempletSQLFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\TempletSQLFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\TempletSQLFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\TempletSQLFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\TempletSQLFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\TempletSQLFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
-                    if (File.Exists(Class_References.BackupLocation + @"\BMPSQLFiles.00" + Convert.ToString(sa1) + ".zip"))
+                    if (File.Exists(Class_References.BackupLocation + @"\BMPSQLFiles.00" + Convert.ToString(setNumber) + ".zip"))
                     {
-                        File.Move(Class_References.BackupLocation + @"\BMPSQLFiles.00" + Convert.ToString(sa1) + ".zip", Class_References.BackupLocation + @"\BMPSQLFiles.00" + Convert.ToString(sa1 + 1) + ".zip");
+                        File.Move(Class_References.BackupLocation + @"\BMPSQLFiles.00" + Convert.ToString(setNumber) + ".zip", Class_References.BackupLocation + @"\BMPSQLFiles.00" + Convert.ToString(setNumber + 1) + ".zip");
                     }
                 }
-                sa1--;
+                setNumber--;
             }
             // The unnumbered archives from the previous run become set 001.
             // ZipFile.CreateFromDirectory throws if the target zip exists, so these moves must
@@ -353,11 +353,11 @@ namespace DraleVia
             try
             {
                 string originalDirectory = @"c:\norlevel\Backup\Temp";
-                string trimTO = Class_References.BackupLocation + @"\DataBackup.zip";
+                string zipPath = Class_References.BackupLocation + @"\DataBackup.zip";
                
                 // CreateFromDirectory throws if Temp is missing or DataBackup.zip already exists.
                 // The catch keeps the failure in BackupError, and the remaining archives still run.
-                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+                ZipFile.CreateFromDirectory(originalDirectory, zipPath);
                 Directory.Delete(originalDirectory, true);
             }
             catch (Exception ex)
@@ -375,9 +375,9 @@ namespace DraleVia
             try
             {
                 string originalDirectory = @"c:\norlevel\Backup\Temp";
-                string trimTO = Class_References.BackupLocation + @"\DataSQLBackup.zip";
+                string zipPath = Class_References.BackupLocation + @"\DataSQLBackup.zip";
                 
-                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+                ZipFile.CreateFromDirectory(originalDirectory, zipPath);
                 Directory.Delete(originalDirectory, true);
             }
             catch (Exception ex)
@@ -441,17 +441,17 @@ namespace DraleVia
             string[] rptFiles = Directory.GetFiles(@"c:\norlevel\database", "*.rpt");
             foreach (string rptFile in rptFiles)
             {
-                FileInfo mngfile = new FileInfo(rptFile);
+                FileInfo fileInfo = new FileInfo(rptFile);
 
-                File.Copy(rptFile, @"c:\norlevel\Backup\RPT_Files\" + mngfile.Name, true);
+                File.Copy(rptFile, @"c:\norlevel\Backup\RPT_Files\" + fileInfo.Name, true);
             }
 
             string originalDirectory = @"c:\norlevel\Backup\RPT_Files";
-            string trimTO = Class_References.BackupLocation + @"\ReportFiles.zip";
+            string zipPath = Class_References.BackupLocation + @"\ReportFiles.zip";
 
             // Throws if ReportFiles.zip exists, so it depends on PrepareForZip having moved the
             // old one aside.
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             Directory.Delete(originalDirectory, true);
 
         }
@@ -470,15 +470,15 @@ namespace DraleVia
             string[] rptFiles = Directory.GetFiles(@"c:\norlevel\database", "*.rpt");
             foreach (string rptFile in rptFiles)
             {
-                FileInfo mngfile = new FileInfo(rptFile);
+                FileInfo fileInfo = new FileInfo(rptFile);
 
-                File.Copy(rptFile, @"c:\norlevel\Backup\RPT_Files\" + mngfile.Name, true);
+                File.Copy(rptFile, @"c:\norlevel\Backup\RPT_Files\" + fileInfo.Name, true);
             }
 
             string originalDirectory = @"c:\norlevel\Backup\RPT_Files";
-            string trimTO = Class_References.BackupLocation + @"\ReportSQLFiles.zip";
+            string zipPath = Class_References.BackupLocation + @"\ReportSQLFiles.zip";
 
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             Directory.Delete(originalDirectory, true);
 
         }
@@ -487,10 +487,10 @@ namespace DraleVia
             // The photo folder is zipped in place with no staging copy. A missing folder gives
             // no PhotoFiles.zip.
             string originalDirectory = @"c:\norlevel\photo";
-            string trimTO = Class_References.BackupLocation + @"\PhotoFiles.zip";   
+            string zipPath = Class_References.BackupLocation + @"\PhotoFiles.zip";   
             if (Directory.Exists(originalDirectory))
             {
-                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+                ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             }
             // Temp is normally gone already after ZipData; the existence check keeps this from
             // throwing.
@@ -502,10 +502,10 @@ namespace DraleVia
         public static void ZipSQLPhoto()
         {
             string originalDirectory = @"c:\norlevel\photo";
-            string trimTO = Class_References.BackupLocation + @"\PhotoSQLFiles.zip";
+            string zipPath = Class_References.BackupLocation + @"\PhotoSQLFiles.zip";
             if (Directory.Exists(originalDirectory))
             {
-                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+                ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             }
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
             {
@@ -517,10 +517,10 @@ namespace DraleVia
         {
             // Zipped in place like photo; a missing templet folder is passed over.
             string originalDirectory = @"c:\norlevel\templet";
-            string trimTO = Class_References.BackupLocation + @"\TempletFiles.zip";
+            string zipPath = Class_References.BackupLocation + @"\TempletFiles.zip";
             if (Directory.Exists(originalDirectory))
             {
-                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+                ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             }
 
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
@@ -532,10 +532,10 @@ namespace DraleVia
         public static void ZipSQLTemplets()
         {
             string originalDirectory = @"c:\norlevel\templet";
-            string trimTO = Class_References.BackupLocation + @"\TempletSQLFiles.zip";
+            string zipPath = Class_References.BackupLocation + @"\TempletSQLFiles.zip";
             if (Directory.Exists(originalDirectory))
             {
-                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+                ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             }
 
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
@@ -547,11 +547,11 @@ namespace DraleVia
         {
             // Zipped in place; a missing bmp folder is passed over.
             string originalDirectory = @"c:\norlevel\bmp";
-            string trimTO = Class_References.BackupLocation + @"\BMPFiles.zip";
+            string zipPath = Class_References.BackupLocation + @"\BMPFiles.zip";
 
             if (Directory.Exists(originalDirectory))
             {
-                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+                ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             }
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
             {
@@ -561,11 +561,11 @@ namespace DraleVia
         public static void ZipSQLBMP()
         {
             string originalDirectory = @"c:\norlevel\bmp";
-            string trimTO = Class_References.BackupLocation + @"\BMPSQLFiles.zip";
+            string zipPath = Class_References.BackupLocation + @"\BMPSQLFiles.zip";
 
             if (Directory.Exists(originalDirectory))
             {
-                ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+                ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             }
             if (Directory.Exists(@"c:\norlevel\Backup\Temp"))
             {
@@ -582,17 +582,17 @@ namespace DraleVia
             // Only .mdb files at the top of config are copied. Other config files are not
             // archived.
             string[] mdbFiles = Directory.GetFiles(@"c:\norlevel\config", "*.mdb");
-            foreach (string dmpFile in mdbFiles)
+            foreach (string mdbFile in mdbFiles)
             {
-                FileInfo mngfile = new FileInfo(dmpFile);
+                FileInfo fileInfo = new FileInfo(mdbFile);
 
-                File.Copy(dmpFile, @"c:\norlevel\Backup\Config_Files\" + mngfile.Name, true);
+                File.Copy(mdbFile, @"c:\norlevel\Backup\Config_Files\" + fileInfo.Name, true);
             }
 
             string originalDirectory = @"c:\norlevel\Backup\Config_Files";
-            string trimTO = Class_References.BackupLocation + @"\ConfigFiles.zip";
+            string zipPath = Class_References.BackupLocation + @"\ConfigFiles.zip";
             // Throws if ConfigFiles.zip exists; the old one must already be rotated to 001.
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             Directory.Delete(originalDirectory, true);
         }
         /// <summary>
@@ -606,16 +606,16 @@ namespace DraleVia
             }
 
             string[] mdbFiles = Directory.GetFiles(@"c:\norlevel\config", "*.mdb");
-            foreach (string dmpFile in mdbFiles)
+            foreach (string mdbFile in mdbFiles)
             {
-                FileInfo mngfile = new FileInfo(dmpFile);
+                FileInfo fileInfo = new FileInfo(mdbFile);
 
-                File.Copy(dmpFile, @"c:\norlevel\Backup\Config_Files\" + mngfile.Name, true);
+                File.Copy(mdbFile, @"c:\norlevel\Backup\Config_Files\" + fileInfo.Name, true);
             }
 
             string originalDirectory = @"c:\norlevel\Backup\Config_Files";
-            string trimTO = Class_References.BackupLocation + @"\ConfigSQLFiles.zip";
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            string zipPath = Class_References.BackupLocation + @"\ConfigSQLFiles.zip";
+            ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             Directory.Delete(originalDirectory, true);
         }
 
@@ -639,38 +639,36 @@ namespace DraleVia
             Console.WriteLine(minDate);
             foreach (string FileName in mdbFiles)
             {
-                FileInfo mngfile = new FileInfo(FileName);
+                FileInfo fileInfo = new FileInfo(FileName);
                 // Characters 2 to 7 of the file name are read as yy, mm and dd. For example,
                 // "xx240315.mdb" gives "24/03/15", read as year, month, day whatever the culture.
                 // A name too short for that, or with no date there, is left out.
-                if (mngfile.Name.Length < 8)
+                if (fileInfo.Name.Length < 8)
                 {
                     continue;
                 }
-                string yrStr = mngfile.Name.Substring(2, 2);
-                string mnthStr = mngfile.Name.Substring(4, 2);
-                string dayStr = mngfile.Name.Substring(6, 2);
+                string yrStr = fileInfo.Name.Substring(2, 2);
+                string mnthStr = fileInfo.Name.Substring(4, 2);
+                string dayStr = fileInfo.Name.Substring(6, 2);
                 string fileDateStr = yrStr + "/" + mnthStr + "/" + dayStr;
                 DateTime fileDate;
                 if (!DateTime.TryParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out fileDate))
                 {
                     continue;
                 }
-                int subtractMonthsInt = Convert.ToInt32(Class_References.BackupMonths);
-
                 // BackupMonths 0 copies every log. A positive value keeps files dated on or after
                 // today minus that many months, the boundary day included. A negative value copies
                 // nothing.
-                if (subtractMonthsInt == 0)
+                if (subtractMonths == 0)
                 {
-                    File.Copy(FileName, @"c:\norlevel\Backup\Log_Files\"+mngfile.Name, true);
+                    File.Copy(FileName, @"c:\norlevel\Backup\Log_Files\"+fileInfo.Name, true);
                 }
-                else if(subtractMonthsInt > 0)
+                else if(subtractMonths > 0)
                 {
                     if (fileDate >= minDate)
                     {
                         
-                        File.Copy(FileName, @"c:\norlevel\Backup\Log_Files\" + mngfile.Name, true);
+                        File.Copy(FileName, @"c:\norlevel\Backup\Log_Files\" + fileInfo.Name, true);
                     }
                 }
 
@@ -678,9 +676,9 @@ namespace DraleVia
             }
 
             string originalDirectory = @"c:\norlevel\Backup\Log_Files";
-            string trimTO = Class_References.BackupLocation + @"\LogFiles.zip";
+            string zipPath = Class_References.BackupLocation + @"\LogFiles.zip";
             // When no file passes the date filter, an empty LogFiles.zip is still created.
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             Directory.Delete(originalDirectory, true);
         }
 
@@ -708,41 +706,39 @@ namespace DraleVia
             Console.WriteLine(minDate);
             foreach (string FileName in mdbFiles)
             {
-                FileInfo mngfile = new FileInfo(FileName);
+                FileInfo fileInfo = new FileInfo(FileName);
                 // Same yymmdd-at-index-2 naming rule as log files; a name with no date there is left
                 // out.
-                if (mngfile.Name.Length < 8)
+                if (fileInfo.Name.Length < 8)
                 {
                     continue;
                 }
-                string yrStr = mngfile.Name.Substring(2, 2);
-                string mnthStr = mngfile.Name.Substring(4, 2);
-                string dayStr = mngfile.Name.Substring(6, 2);
+                string yrStr = fileInfo.Name.Substring(2, 2);
+                string mnthStr = fileInfo.Name.Substring(4, 2);
+                string dayStr = fileInfo.Name.Substring(6, 2);
                 string fileDateStr = yrStr + "/" + mnthStr + "/" + dayStr;
                 DateTime fileDate;
                 if (!DateTime.TryParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out fileDate))
                 {
                     continue;
                 }
-                int subtractMonthsInt = Convert.ToInt32(Class_References.BackupMonths);
-
-                if (subtractMonthsInt == 0)
+                if (subtractMonths == 0)
                 {
-                    File.Copy(FileName, @"c:\norlevel\Backup\Audit_Files\" + mngfile.Name, true);
+                    File.Copy(FileName, @"c:\norlevel\Backup\Audit_Files\" + fileInfo.Name, true);
                 }
-                else if (subtractMonthsInt > 0)
+                else if (subtractMonths > 0)
                 {
                     if (fileDate >= minDate)
                     {
 
-                        File.Copy(FileName, @"c:\norlevel\Backup\Audit_Files\" + mngfile.Name, true);
+                        File.Copy(FileName, @"c:\norlevel\Backup\Audit_Files\" + fileInfo.Name, true);
                     }
                 }
             }
 
             string originalDirectory = @"c:\norlevel\Backup\Audit_Files";
-            string trimTO = Class_References.BackupLocation + @"\AuditFiles.zip";
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            string zipPath = Class_References.BackupLocation + @"\AuditFiles.zip";
+            ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             Directory.Delete(originalDirectory, true);
         }
 
@@ -768,41 +764,39 @@ namespace DraleVia
             DateTime minDate = DateTime.Today.AddMonths(-subtractMonths);
             foreach (string FileName in mdbFiles)
             {
-                FileInfo mngfile = new FileInfo(FileName);
+                FileInfo fileInfo = new FileInfo(FileName);
                 // Same yymmdd-at-index-2 naming rule; a name with no date there is left out.
-                if (mngfile.Name.Length < 8)
+                if (fileInfo.Name.Length < 8)
                 {
                     continue;
                 }
-                string yrStr = mngfile.Name.Substring(2, 2);
-                string mnthStr = mngfile.Name.Substring(4, 2);
-                string dayStr = mngfile.Name.Substring(6, 2);
+                string yrStr = fileInfo.Name.Substring(2, 2);
+                string mnthStr = fileInfo.Name.Substring(4, 2);
+                string dayStr = fileInfo.Name.Substring(6, 2);
                 string fileDateStr = yrStr + "/" + mnthStr + "/" + dayStr;
                 DateTime fileDate;
                 if (!DateTime.TryParseExact(fileDateStr, "yy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out fileDate))
                 {
                     continue;
                 }
-                int subtractMonthsInt = Convert.ToInt32(Class_References.BackupMonths);
-
-                if (subtractMonthsInt == 0)
+                if (subtractMonths == 0)
                 {
-                    File.Copy(FileName, @"c:\norlevel\Backup\Accume_Files\" + mngfile.Name, true);
+                    File.Copy(FileName, @"c:\norlevel\Backup\Accume_Files\" + fileInfo.Name, true);
                 }
-                else if (subtractMonthsInt > 0)
+                else if (subtractMonths > 0)
                 {
                     if (fileDate >= minDate)
                     {
 
-                        File.Copy(FileName, @"c:\norlevel\Backup\Accume_Files\" + mngfile.Name, true);
+                        File.Copy(FileName, @"c:\norlevel\Backup\Accume_Files\" + fileInfo.Name, true);
                     }
                 }
             }
 
             string originalDirectory = @"c:\norlevel\Backup\Accume_Files";
-            string trimTO = Class_References.BackupLocation + @"\AccumeFiles.zip";
+            string zipPath = Class_References.BackupLocation + @"\AccumeFiles.zip";
             // Throws if AccumeFiles.zip exists; it relies on the earlier rotation to 001.
-            ZipFile.CreateFromDirectory(originalDirectory, trimTO);
+            ZipFile.CreateFromDirectory(originalDirectory, zipPath);
             Directory.Delete(originalDirectory, true);
         }
     }
