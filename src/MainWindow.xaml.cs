@@ -61,10 +61,6 @@ namespace DraleVia
             //Load start page
             PageFrame.Content = new Page_Welcome();
 
-            //Load Env Variables
-            String windowsDirectory = Environment.SystemDirectory;
-            String programfiles86 = Environment.ExpandEnvironmentVariables("%ProgramFiles(x86)%");
-
             //Set GlobalVars
             MoveNext = true;
 
@@ -416,21 +412,19 @@ namespace DraleVia
 
         void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            Window_Closing cB1 = new Window_Closing();
-            cB1.Owner = this;
-            cB1.Show();
+            Window_Closing closingWindow = new Window_Closing();
+            closingWindow.Owner = this;
+            closingWindow.Show();
 
 
-            var EXEFILE = "*.zip";
-            var Path = AppDomain.CurrentDomain.BaseDirectory;
-            var files = Directory.GetFiles(Path, EXEFILE, SearchOption.TopDirectoryOnly);
+            var zipPattern = "*.zip";
+            var appFolder = AppDomain.CurrentDomain.BaseDirectory;
+            var files = Directory.GetFiles(appFolder, zipPattern, SearchOption.TopDirectoryOnly);
 
             if (files.Length != 0)
             {
                 DeleteZipfiles();
             }
-
-            string[] filePaths = Directory.GetFiles(Path, "*.zip");
         }
 
         private void DeleteZipfiles()
@@ -439,7 +433,7 @@ namespace DraleVia
             bool error = false;
             int attempts = 0;
 
-            Task z = Task.Run(() =>
+            Task deleteTask = Task.Run(() =>
             {
                 string pathsystem = AppDomain.CurrentDomain.BaseDirectory;
 
@@ -478,7 +472,7 @@ namespace DraleVia
                 } while (error && ++attempts < 10);
 
             });
-            z.Wait();
+            deleteTask.Wait();
             this.Cursor = Cursors.Arrow;
         }
 

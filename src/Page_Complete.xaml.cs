@@ -29,11 +29,11 @@ namespace DraleVia
         private void btn_Cancel_Click(object sender, RoutedEventArgs e)
         {
             // Swaps the list for the removing-files label before Evn_Cancel is raised.
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
             {
                 List_Done.Visibility = Visibility.Hidden;
                 lbl_RemovingFiles.Visibility = Visibility.Visible;
-            }), DispatcherPriority.Background);
+            }, DispatcherPriority.Background);
 
             StartEnd();
         }
@@ -46,9 +46,9 @@ namespace DraleVia
         {
             foreach (ListViewItem item in Class_References.list_Done.Items)
             {
-                ListViewItem lvdugitem = new ListViewItem();
-                lvdugitem.Content = item.Content;
-                List_Done.Items.Add(lvdugitem);
+                ListViewItem doneItem = new ListViewItem();
+                doneItem.Content = item.Content;
+                List_Done.Items.Add(doneItem);
             }
         }
 
@@ -65,7 +65,7 @@ namespace DraleVia
             bool error = false;
             int attempts = 0;
 
-            System.Threading.Tasks.Task tasktest = System.Threading.Tasks.Task.Run(() =>
+            System.Threading.Tasks.Task deleteTask = System.Threading.Tasks.Task.Run(() =>
             {
                 // Repeats the whole pass every half second until one finishes with no exception,
                 // at most ten times, so a file that stays locked is left in place. Only top-level
@@ -92,7 +92,7 @@ namespace DraleVia
             });
 
             // Blocks the calling thread until the loop ends.
-            tasktest.Wait();
+            deleteTask.Wait();
 
             this.Cursor = Cursors.Arrow;
             Evn_Cancel(this, EventArgs.Empty);
