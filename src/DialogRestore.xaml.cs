@@ -80,7 +80,6 @@ namespace DraleVia {
                 Console.WriteLine(filePath);
                 
             }
-            return;
         }
 
         /// <summary>
@@ -119,10 +118,7 @@ namespace DraleVia {
         }
 
         public static void ExecuteCommand(string command) {
-            ProcessStartInfo processInfo = new ProcessStartInfo();
-            processInfo.FileName = command;
-
-            processInfo = new ProcessStartInfo(command);
+            ProcessStartInfo processInfo = new ProcessStartInfo(command);
             processInfo.Verb = "runas";
 
             // Starts without waiting. Close only releases the handle; the program keeps running.

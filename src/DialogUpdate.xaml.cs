@@ -29,7 +29,7 @@ namespace DraleVia {
         /// no update ran.
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e) {
-            if (!Directory.Exists(@"" + ApplicationDir + "\\SW3_Updates")) {
+            if (!Directory.Exists(ApplicationDir + "\\SW3_Updates")) {
                 MessageBox.Show("SW3_Updates folder is missing!\nNew database files will not be installed.\nPlease contact Solnovan.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 this.Close();
                 return;

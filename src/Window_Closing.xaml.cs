@@ -18,18 +18,15 @@ namespace DraleVia
 
             if (Directory.Exists(Output_Directory))
             {
-                if (Directory.Exists(Output_Directory))
+                // This runs in the constructor, so the window appears only after the delete
+                // ends. A locked file leaves the folder for the next close.
+                try
                 {
-                    // This runs in the constructor, so the window appears only after the delete
-                    // ends. A locked file leaves the folder for the next close.
-                    try
-                    {
-                        Directory.Delete(Output_Directory, true);
-                    }
-                    catch (IOException ex)
-                    {
-                        System.Console.WriteLine(ex.Message);
-                    }
+                    Directory.Delete(Output_Directory, true);
+                }
+                catch (IOException ex)
+                {
+                    System.Console.WriteLine(ex.Message);
                 }
             }
 
