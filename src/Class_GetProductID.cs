@@ -92,13 +92,13 @@ namespace DraleVia {
             // Searches the per-machine (S-1-5-18) Installer product list. Subkey names here are
             // the Installer's packed form of the product code, not the braced GUID, and each
             // product keeps its DisplayName and DisplayVersion in its InstallProperties subkey.
-            string[] uninstallKeys = {
+            string[] productLists = {
             @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UserData\S-1-5-18\Products",
             @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Installer\UserData\S-1-5-18\Products"
             };
 
-            foreach (string uninstallKey in uninstallKeys) {
-                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(uninstallKey)) {
+            foreach (string productList in productLists) {
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(productList)) {
                     Console.WriteLine("nou by reg");
                     if (key != null) {
                         foreach (string subKeyName in key.GetSubKeyNames()) {
